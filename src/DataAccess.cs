@@ -136,15 +136,15 @@ namespace StructReport
 
 
         /// <summary>
-        /// Loads stored rows for the given attributes' IDs; an empty or null list returns before
-        /// any query runs.
+        /// Loads stored rows for the given attributes' IDs; an empty or null list returns an empty
+        /// list before any query runs.
         /// </summary>
-        private static void RetriveAttributeDBList(List<ApplicationFieldAttribute> attributeList)
+        public static List<ApplicationFieldAttribute> RetriveAttributeDBList(List<ApplicationFieldAttribute> attributeList)
         {
             if (attributeList == null
                 || !attributeList.Any())
             {
-                return;
+                return new List<ApplicationFieldAttribute>();
             }
 
             // Each attribute gets a numbered bind variable, so 3 attributes produce
@@ -198,7 +198,7 @@ namespace StructReport
                         int value = Convert.ToInt32(reader["DataType"]);
                         // Numbers that are not defined in EnDataType leave DataType at its
                         // default.
-                        if (Array.IndexOf(Enum.GetValues(typeof(EnDataType)), value) >= 0)
+                        if (Enum.IsDefined(typeof(EnDataType), value))
                         {
                             dbAttribute.DataType = (EnDataType)value;
                         }
@@ -214,6 +214,7 @@ namespace StructReport
                     oracleConnection.Close();
                 }
             }
+            return listDBAttribute;
         }
     }
 }
