@@ -23,6 +23,7 @@ namespace StructReport
             _pnlAttribute = pnlAttribute;
 
             _textControl.DrawingClicked += _textControl_DrawingClicked;
+            _textControl.DrawingDoubleClicked += _textControl_DrawingDoubleClicked;
             _textControl.DrawingRightClicked += _textControl_DrawingRightClicked;
             _textControl.DrawingMoved += _textControl_DrawingMoved;
             _textControl.TextFieldClicked += _textControl_TextFieldClicked;
@@ -107,7 +108,7 @@ namespace StructReport
                         newShape.Movable = false;
                         newShape.Sizable = false;
 
-                        shapeCopy.Shapes.Add(shape);
+                        shapeCopy.Shapes.Add(newShape);
 
                         //插入
                         _textControl.Drawings.Add(newDrawingFrame, e.DrawingFrame.Location);

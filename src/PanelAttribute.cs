@@ -73,10 +73,10 @@ namespace StructReport
             }
             foreach (TXTextControl.DataVisualization.DrawingFrame drawingFrame in _textControl.Drawings)
             {
-                if (!string.IsNullOrEmpty(drawingFrame.Name))
+                // Two frames with the same non-empty name keep only the first, as for fields; a
+                // double click makes such a copy.
+                if (!string.IsNullOrEmpty(drawingFrame.Name) && !_drawingControlSortedList.ContainsKey(drawingFrame.Name))
                 {
-                    // Add throws if two frames share a non-empty name, because the key check used
-                    // for fields is not made here.
                     _drawingControlSortedList.Add(drawingFrame.Name, drawingFrame);
                     cmbAttribute.Items.Add(drawingFrame.Name);
                 }
@@ -282,23 +282,21 @@ namespace StructReport
             // The handler is detached so rebuilding the selector does not reload the grid in the
             // middle of an edit.
             this.cmbAttribute.SelectedIndexChanged -= new System.EventHandler(this.cmbAttributes_SelectedIndexChanged);
-            if (cmbAttribute.Items.Contains(field.Name))
+            if (cmbAttribute.Items.Contains(curName))
             {
-                cmbAttribute.Items.Remove(field.Name);
+                cmbAttribute.Items.Remove(curName);
             }
             cmbAttribute.Items.Add(attribute.ApplicationFieldName);
             cmbAttribute.SelectedIndex = cmbAttribute.Items.IndexOf(attribute.ApplicationFieldName);
             this.cmbAttribute.SelectedIndexChanged += new System.EventHandler(this.cmbAttributes_SelectedIndexChanged);
 
-            // The old key must go before Name changes, otherwise the renamed field is left under
-            // its old name too.
-            if (_fieldSortedList.ContainsKey(field.Name))
-                _fieldSortedList.Remove(field.Name);
+            // The old key, the name GetFieldName gave, must go before Name changes, otherwise the
+            // renamed field is left under its old name too.
+            if (_fieldSortedList.ContainsKey(curName))
+                _fieldSortedList.Remove(curName);
             field.ID = attribute.ApplicationFieldID;
             field.Name = attribute.ApplicationFieldName;
             field.Text = attribute.ApplicationFieldText;
-            // Add throws if the new name is already a key, which can happen when the key came from
-            // a parameter rather than from Name.
             _fieldSortedList.Add(field.Name, field);
             return true;
         }
@@ -327,10 +325,11 @@ namespace StructReport
             cmbAttribute.SelectedIndex = cmbAttribute.Items.IndexOf(attribute.ApplicationFieldName);
             this.cmbAttribute.SelectedIndexChanged += new System.EventHandler(this.cmbAttributes_SelectedIndexChanged);
 
+            // The old key goes before Name changes, so the old name is free again after a rename.
+            if (_drawingControlSortedList.ContainsKey(drawingFrame.Name))
+                _drawingControlSortedList.Remove(drawingFrame.Name);
             drawingFrame.ID = attribute.ApplicationFieldID;
             drawingFrame.Name = attribute.ApplicationFieldName;
-            // The old key is not removed, so after a rename the frame stays reachable under both
-            // names.
             if (!_drawingControlSortedList.ContainsKey(drawingFrame.Name))
             {
                 _drawingControlSortedList.Add(drawingFrame.Name, drawingFrame);
