@@ -48,9 +48,9 @@ namespace StructReport {
                 }
                 else if (control is RadioButton) {
                     if (!(control as RadioButton).Checked) {
-                        return "○";
+                        return "0";
                     }
-                    return "√";
+                    return "1";
                 }
                 return Text;
             }
@@ -111,7 +111,7 @@ namespace StructReport {
 
         public override string ToString() {
             if (control == null) {
-                return _tableCell.Text;
+                return _tableCell != null ? _tableCell.Text : _applicationField.Text;
             }
             else if (control is TextBox) {
                 return control.Text;
@@ -190,7 +190,7 @@ namespace StructReport {
                     break;
             }
             // Null for a ControlType outside the handled cases, including 0. Callers then fall
-            // back to the cell text.
+            // back to the cell's or the field's text.
             return control;
         }
 

@@ -74,11 +74,14 @@ namespace StructReport {
                 // SaveTableReport.
                 if (attribute != null && !attribute.ColumnHeader) {
                     ReportControl reportControl = ReportControl.ReportControlCollection.Find(attribute, 0);
-                    ReportEntity entity = new ReportEntity();
-                    entity.GroupName = string.Empty;
-                    entity.FieldName = applicationField.Name;
-                    entity.FieldValue = reportControl.Value;
-                    entityList.Add(entity);
+                    // A field without a control has no Name, so Find returns null.
+                    if (reportControl != null) {
+                        ReportEntity entity = new ReportEntity();
+                        entity.GroupName = string.Empty;
+                        entity.FieldName = attribute.ApplicationFieldName;
+                        entity.FieldValue = reportControl.Value;
+                        entityList.Add(entity);
+                    }
                 }
             }
             return entityList;
@@ -106,7 +109,7 @@ namespace StructReport {
                                     if (reportControl != null) {
                                         ReportEntity entity = new ReportEntity();
                                         entity.GroupName = groupname;
-                                        entity.FieldName = applicationField.Name;
+                                        entity.FieldName = attribute.ApplicationFieldName;
                                         entity.FieldValue = reportControl.Value;
                                         entityList.Add(entity);
                                     }
