@@ -320,6 +320,9 @@ namespace StructReport
                 return;
             }
             cell.Value = combobox.SelectedItem;
+            // The text editor under the drop-down takes the chosen item too, so a grid that
+            // commits its editor on leaving the cell (Mono's) does not put the old value back.
+            dgvField.RefreshEdit();
         }
         private void button_Click(object sender, EventArgs e)
         {
