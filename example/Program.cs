@@ -19,7 +19,7 @@ namespace StructReport.Example
     /// </summary>
     public class MainForm : Form
     {
-        private readonly string _folder = AppDomain.CurrentDomain.BaseDirectory;
+        private readonly string _entityFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "report.json");
         private readonly TextControl _textControl = new TextControl();
         private readonly ApplicationFieldEditor _fieldEditor;
         private readonly StructReportEditor _reportEditor;
@@ -151,19 +151,17 @@ namespace StructReport.Example
 
         private void FillReport()
         {
-            string entityFile = Path.Combine(_folder, "report.json");
-            List<ReportEntity> entities = File.Exists(entityFile)
-                ? JsonConvert.DeserializeObject<List<ReportEntity>>(File.ReadAllText(entityFile)) : null;
+            List<ReportEntity> entities = File.Exists(_entityFile)
+                ? JsonConvert.DeserializeObject<List<ReportEntity>>(File.ReadAllText(_entityFile)) : null;
             _reportEditor.Initialize(_fieldEditor.SaveApplicationFieldAttribute(), entities);
         }
 
         private void SaveReport()
         {
-            string entityFile = Path.Combine(_folder, "report.json");
-            string documentFile = Path.Combine(_folder, "report.txt");
-            File.WriteAllText(entityFile, _reportEditor.SaveReportEntity());
+            string documentFile = Path.ChangeExtension(_entityFile, "txt");
+            File.WriteAllText(_entityFile, _reportEditor.SaveReportEntity());
             File.WriteAllBytes(documentFile, _reportEditor.SaveTextControlAsBytes());
-            MessageBox.Show(entityFile + Environment.NewLine + documentFile);
+            MessageBox.Show(_entityFile + Environment.NewLine + documentFile);
             _reportEditor.ReInitialize();
         }
     }

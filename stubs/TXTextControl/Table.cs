@@ -123,7 +123,6 @@ namespace TXTextControl
     public class TableCollection : IEnumerable<Table>
     {
         private readonly TextControl _textControl;
-        private readonly List<Table> _tables = new List<Table>();
 
         internal TableCollection(TextControl textControl)
         {
@@ -133,14 +132,12 @@ namespace TXTextControl
         // The table goes at the end of the main text.
         public void Add(int rows, int columns, int id)
         {
-            Table table = new Table(_textControl, rows, columns, id);
-            _tables.Add(table);
-            _textControl.AddTable(table);
+            _textControl.AddTable(new Table(_textControl, rows, columns, id));
         }
 
         public IEnumerator<Table> GetEnumerator()
         {
-            return _tables.GetEnumerator();
+            return _textControl.TableBlocks.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()

@@ -116,7 +116,7 @@ namespace TXTextControl
         // A field goes into the cell whose start the input position is at, or on a new last line.
         internal void AddField(ApplicationField field)
         {
-            TableCell cell = _blocks.OfType<Table>().SelectMany(Cells)
+            TableCell cell = TableBlocks.SelectMany(Cells)
                 .FirstOrDefault(o => _inputPart == this && o.Start - 1 == _inputPosition);
             if (cell != null)
                 cell.Field = field;
@@ -124,6 +124,11 @@ namespace TXTextControl
                 _blocks.Add(field);
             field.TextControl = this;
             LayOut();
+        }
+
+        internal IEnumerable<Table> TableBlocks
+        {
+            get { return _blocks.OfType<Table>(); }
         }
 
         internal void AddTable(Table table)
@@ -229,7 +234,7 @@ namespace TXTextControl
             base.OnPaint(e);
             foreach (Line line in Lines.Items)
                 e.Graphics.DrawString(line.Text, Font, Brushes.Black, ToScreen(line.TextBounds));
-            foreach (TableCell cell in _blocks.OfType<Table>().SelectMany(Cells))
+            foreach (TableCell cell in TableBlocks.SelectMany(Cells))
                 e.Graphics.DrawRectangle(Pens.Gray, ToScreen(cell.Bounds));
             foreach (TextFrame frame in TextFrames.Frames)
             {
