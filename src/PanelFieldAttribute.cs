@@ -157,6 +157,9 @@ namespace StructReport
         /// </summary>
         private void CommitAttributeChange(PropertyInfo propertyInfo, int columnIndex, int rowIndex)
         {
+            // The backup name must be the name the edited field or frame has now, so each commit
+            // reaches it, also after a rename or a rollback.
+            _attribute.ApplicationFieldName = _attribute.ApplicationFieldName;
             string value = dgvField[columnIndex, rowIndex].Value.ToString();
             propertyInfo.SetValue(_attribute, Convert.ChangeType(value, propertyInfo.PropertyType), null);
             // Throws if no handler is attached; PanelAttribute always attaches one.

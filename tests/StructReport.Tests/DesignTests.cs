@@ -152,6 +152,28 @@ namespace StructReport.Tests
         }
 
         [Fact]
+        public void TextEdit_AfterARename_ReachesTheFieldBeingEdited()
+        {
+            using (DesignHost host = new DesignHost())
+            {
+                ApplicationField field = host.Field("Name");
+                ApplicationField age = host.Field("Age");
+                host.TextControl.ClickAt(At(field.Bounds.Location));
+
+                host.Type("ApplicationFieldName", "Patient");
+                host.Type("ApplicationFieldText", "Patient name");
+                Assert.Equal("Patient name", field.Text);
+
+                // After a refused rename the next edit still goes to this field, not to the one named.
+                host.Type("ApplicationFieldName", "Age");
+                host.Type("ApplicationFieldText", "Full name");
+                Assert.Equal("Full name", field.Text);
+                Assert.Equal("Age", age.Text);
+                Assert.Equal("Age", age.Name);
+            }
+        }
+
+        [Fact]
         public void ItemsButton_EditsTheListInADialog()
         {
             using (DesignHost host = new DesignHost())
