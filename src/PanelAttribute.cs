@@ -271,7 +271,7 @@ namespace StructReport
 
             string curName = GetFieldName(field);
             //与其他控件命名冲突时，不能重命名
-            if (curName != attribute.ApplicationFieldName && _fieldSortedList.Values.Any(o => o.Name == attribute.ApplicationFieldName))
+            if (curName != attribute.ApplicationFieldName && _fieldSortedList.ContainsKey(attribute.ApplicationFieldName))
             {
                 return false;
             }

@@ -232,7 +232,8 @@ namespace StructReport
                         {
                             ComboBox combobox = CreateCombobox(e.ColumnIndex, e.RowIndex);
                             combobox.Items.AddRange(new object[] { "False", "True" });
-                            combobox.SelectedItem = curValue;
+                            // The cell holds a bool after a refresh and a string after a choice.
+                            combobox.SelectedItem = Convert.ToString(curValue);
                             dgvField.Controls.Add(combobox);
                         }
                         else if (propertyInfo.PropertyType.IsGenericType)
@@ -291,8 +292,9 @@ namespace StructReport
             DataGridView dgv = sender as DataGridView;
             TextBox text = e.Control as TextBox;
             text.Tag = dgv.CurrentRow.Tag;
-            // A handler is added each time the editor is shown, and the grid reuses the same
-            // TextBox.
+            // The grid reuses the same TextBox, so the handler is taken off before it is added
+            // again each time the editor is shown.
+            text.KeyPress -= new KeyPressEventHandler(textBox_KeyPress);
             text.KeyPress += new KeyPressEventHandler(textBox_KeyPress);
         }
 

@@ -133,6 +133,9 @@ namespace StructReport.Tests
                 Assert.Equal("Patient", field.Name);
                 Assert.Equal("Patient", attribute.ApplicationFieldName);
                 Assert.Equal("Patient", host.Cell("ApplicationFieldName").Value);
+                // So is a name that another field holds only as its parameter.
+                Assert.False(Dialog.Run(() => host.Type("ApplicationFieldName", "Doctor"), form => form.Close()));
+                Assert.Equal("Patient", field.Name);
 
                 // A chosen item stays when the editor moves on to the next cell.
                 host.Choose("ControlType", "Combobox");
