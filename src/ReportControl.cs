@@ -16,8 +16,8 @@ namespace StructReport {
         private TextControl _textControl;
         private TableCell _tableCell;
         /// <summary>
-        /// Static and shared by every instance. Nothing shown removes entries, so controls from
-        /// earlier Initialize calls stay listed.
+        /// Static and shared by every instance. An entry leaves them when its control is disposed,
+        /// as with the text control of a closed report.
         /// </summary>
         private static SortedList<string, ReportControlCollection> _groupControlSortedList = new SortedList<string, ReportControlCollection>();
         private static ReportControlCollection _controlCollection = new ReportControlCollection();
@@ -65,8 +65,11 @@ namespace StructReport {
                     (control as RadioButton).Checked = (value == "1");
                 }
                 else if (control is DateTimePicker) {
-                    DateTime time = DateTime.Now;
-                    DateTime.TryParse(value, out time);
+                    // A value that does not parse leaves the picker at the current time.
+                    DateTime time;
+                    if (!DateTime.TryParse(value, out time)) {
+                        time = DateTime.Now;
+                    }
                     (control as DateTimePicker).Value = time;
                 }
                 else {
@@ -165,6 +168,11 @@ namespace StructReport {
                 case EnControlType.RadioButton:
                     control = new RadioButton();
                     (control as RadioButton).AutoSize = true;
+                    // All buttons share the text control as parent, so the automatic check would
+                    // uncheck those of other groups and rows; a click checks this one, and
+                    // ReportRadioButton_CheckedChanged unchecks its own group.
+                    (control as RadioButton).AutoCheck = false;
+                    (control as RadioButton).Click += new System.EventHandler(this.ReportRadioButton_Click);
                     (control as RadioButton).Text = attribute.ControlText;
                     if (reportEntity != null) {
                         (control as RadioButton).Checked = reportEntity.FieldValue == "1";
@@ -183,11 +191,16 @@ namespace StructReport {
                     break;
                 case EnControlType.DateTimePicker:
                     control = new DateTimePicker();
-                    if (reportEntity != null) {
-                        (control as DateTimePicker).Value = DateTime.Parse(reportEntity.FieldValue);
+                    // A saved value that does not parse leaves the picker at the current time.
+                    DateTime time;
+                    if (reportEntity != null && DateTime.TryParse(reportEntity.FieldValue, out time)) {
+                        (control as DateTimePicker).Value = time;
                     }
                     (control as DateTimePicker).ValueChanged += new System.EventHandler(this.ReportControl_ValueChanged);
                     break;
+            }
+            if (control != null) {
+                control.Disposed += new System.EventHandler(this.ReportControl_Disposed);
             }
             // Null for a ControlType outside the handled cases, including 0. Callers then fall
             // back to the cell's or the field's text.
@@ -309,6 +322,13 @@ namespace StructReport {
             }
         }
 
+        private void ReportControl_Disposed(object sender, System.EventArgs e) {
+            _controlCollection.Collection.Remove(this);
+            if (_groupControlSortedList.ContainsKey(_group)) {
+                _groupControlSortedList[_group].Collection.Remove(this);
+            }
+        }
+
         private void ReportControl_TextChanged(object sender, System.EventArgs e) {
 
         }
@@ -335,6 +355,10 @@ namespace StructReport {
                     }
                 }
             }
+        }
+
+        private void ReportRadioButton_Click(object sender, System.EventArgs e) {
+            (sender as RadioButton).Checked = true;
         }
 
         private void ReportControl_SelectedIndexChanged(object sender, System.EventArgs e) {

@@ -16,8 +16,6 @@ namespace StructReport.Tests
 
         public ReportHost()
         {
-            // The report controls' list is static: controls of earlier tests would stay in it.
-            ReportControl.ReportControlCollection.Collection.Clear();
             Template.AddField(TextControl, "Name", 1);
             Template.AddField(TextControl, "Smoker", 2);
             Template.AddField(TextControl, "NonSmoker", 3);
@@ -85,9 +83,11 @@ namespace StructReport.Tests
         {
             using (ReportHost host = new ReportHost())
             {
+                Template.AddField(host.TextControl, "Routine", 8);
                 host.Fill(new List<ReportEntity> {
                     Entity("", "Name", "Alice"), Entity("", "Smoker", "1"), Entity("", "Blood", "B"), Entity("Temp", "Result", "37"),
-                });
+                    Entity("", "Date", ""),
+                }, Template.Attribute("Routine", 8, EnControlType.RadioButton, "priority"));
                 Assert.Equal("Alice", host.Control<TextBox>("Name").Text);
                 Assert.True(host.Control<CheckBox>("Smoker").Checked);
                 Assert.Equal("B", host.Control<ComboBox>("Blood").SelectedItem);
@@ -102,6 +102,17 @@ namespace StructReport.Tests
 
                 host.Control<CheckBox>("NonSmoker").Checked = true;
                 Assert.False(host.Control<CheckBox>("Smoker").Checked);
+
+                // A click checks a radio button and leaves those of other groups as they are.
+                host.Control<RadioButton>("Urgent").PerformClick();
+                host.Control<RadioButton>("Routine").PerformClick();
+                Assert.True(host.Control<RadioButton>("Urgent").Checked);
+                Assert.True(host.Control<RadioButton>("Routine").Checked);
+
+                // An empty or unreadable date leaves the picker at today.
+                Assert.Equal(DateTime.Today, host.Control<DateTimePicker>("Date").Value.Date);
+                ReportControl.ReportControlCollection.Find(Template.Attribute("Date", 5, 0)).Value = "?";
+                Assert.Equal(DateTime.Today, host.Control<DateTimePicker>("Date").Value.Date);
             }
         }
 
@@ -123,6 +134,10 @@ namespace StructReport.Tests
                 Assert.False(host.Control<CheckBox>("Smoker").Checked);
                 Assert.Equal("", host.Control<TextBox>("Result_2").Text);
                 Assert.Equal("36", host.Control<TextBox>("Result_3").Text);
+
+                // The second report saves its own values, not those of the closed first one.
+                host.Control<TextBox>("Name").Text = "Carol";
+                Assert.Contains("\"Carol\"", host.Editor.SaveReportEntity());
             }
         }
 
