@@ -40,8 +40,8 @@ namespace StructReport
         private static void SaveApplicationFieldAttribute(ApplicationFieldAttribute attribute, string templateId)
         {
             // A missing ID or "0" means the row does not exist yet. The new GUID is written to the
-            // attribute before the insert, so a later save becomes an update even if the insert
-            // failed.
+            // attribute before the insert, and taken back if the insert fails, so a later save
+            // inserts the row again.
             if (string.IsNullOrEmpty(attribute.ID) || attribute.ID == "0")
             {
                 attribute.ID = Guid.NewGuid().ToString("D");
@@ -89,6 +89,8 @@ namespace StructReport
                 {
                     trans.Rollback();
                 }
+                attribute.ID = null;
+                throw;
             }
             finally
             {
@@ -127,6 +129,7 @@ namespace StructReport
                 {
                     trans.Rollback();
                 }
+                throw;
             }
             finally
             {

@@ -14,12 +14,16 @@ namespace StructReport.Tests
         public void SaveTextControlAttribute_InsertsThenUpdates_AndTheRowsReadBack()
         {
             File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StructReport.Tests.db"));
-            OracleConnection connection = new OracleConnection(ConfigurationManager.AppSettings["ConnectionString"]);
-            connection.Open();
-            OracleCommand command = connection.CreateCommand();
-            command.CommandText = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "t_structure_reporttemplate.sql"));
-            command.ExecuteNonQuery();
-            connection.Close();
+            Action<string> execute = sql =>
+            {
+                OracleConnection connection = new OracleConnection(ConfigurationManager.AppSettings["ConnectionString"]);
+                connection.Open();
+                OracleCommand command = connection.CreateCommand();
+                command.CommandText = sql;
+                command.ExecuteNonQuery();
+                connection.Close();
+            };
+            execute(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "t_structure_reporttemplate.sql")));
 
             ApplicationFieldAttribute name = Template.Attribute("Name", 1, EnControlType.TextBox);
             name.ApplicationFieldText = "Name:";
@@ -47,6 +51,18 @@ namespace StructReport.Tests
             Assert.Equal(id, name.ID);
             Assert.Equal(name.ID + ",1,Patient,Name:,String;" + date.ID + ",5,Date,,DateTime", readBack());
             Assert.Empty(DataAccess.RetriveAttributeDBList(new List<ApplicationFieldAttribute>()));
+
+            // A failed update or insert throws; the new attribute keeps no ID, so a later save inserts it.
+            ApplicationFieldAttribute age = Template.Attribute("Age", 2, EnControlType.TextBox);
+            execute("alter table t_structure_reporttemplate rename to t_away");
+            name.ApplicationFieldName = "Lost";
+            Assert.ThrowsAny<Exception>(() => DataAccess.SaveTextControlAttribute(template));
+            template.AttributeList = new List<ApplicationFieldAttribute> { age };
+            Assert.ThrowsAny<Exception>(() => DataAccess.SaveTextControlAttribute(template));
+            Assert.Null(age.ID);
+            execute("alter table t_away rename to t_structure_reporttemplate");
+            DataAccess.SaveTextControlAttribute(template);
+            Assert.Equal("Age", DataAccess.RetriveAttributeDBList(template.AttributeList).Single().ApplicationFieldName);
         }
     }
 }
