@@ -91,7 +91,7 @@ namespace StructReport {
         /// Twips per pixel at 96 DPI (1440 / 96). The document's positions and widths are in twips,
         /// while control positions are in pixels.
         /// </summary>
-        private readonly int dpiX = 15;
+        private readonly int TwipsPerPixel = 15;
 
         public ReportControl(TextControl textControl, TableCell cell, ApplicationFieldAttribute attribute, ReportEntity reportEntity) {
             _textControl = textControl;
@@ -233,8 +233,8 @@ namespace StructReport {
 
                 // Example: field at X = 3000 twips, scrolled 600 twips, gives (3000 - 600) / 15 =
                 // 160 px.
-                int x = (left - _textControl.ScrollLocation.X) / dpiX;
-                int y = (top - _textControl.ScrollLocation.Y) / dpiX;
+                int x = (left - _textControl.ScrollLocation.X) / TwipsPerPixel;
+                int y = (top - _textControl.ScrollLocation.Y) / TwipsPerPixel;
                 control.Location = new Point(x, y);
                 control.Name = _attribute.ApplicationFieldName;
                 control.BringToFront();
@@ -260,12 +260,12 @@ namespace StructReport {
                 int left = curentLine.TextBounds.Location.X;
                 int top = curentLine.TextBounds.Location.Y;
 
-                int x = (left - _textControl.ScrollLocation.X) / dpiX;
-                int y = (top - _textControl.ScrollLocation.Y) / dpiX;
+                int x = (left - _textControl.ScrollLocation.X) / TwipsPerPixel;
+                int y = (top - _textControl.ScrollLocation.Y) / TwipsPerPixel;
                 control.Location = new Point(x, y);
                 // One pixel narrower than the cell. Example: a 1500-twip cell gives 1500 / 15 - 1
                 // = 99 px.
-                control.Width = _tableCell.Width / dpiX - 1;
+                control.Width = _tableCell.Width / TwipsPerPixel - 1;
                 // The "{field}_{row}" name is the key ReportControlCollection.Find uses for table
                 // cells; rows start at 2.
                 control.Name = string.Format("{0}_{1}", _attribute.ApplicationFieldName, _tableCell.Row);
@@ -299,11 +299,11 @@ namespace StructReport {
 
                 // Integer division runs before the zoom, so pixels are truncated first. Example:
                 // 3000 twips at 150% gives 3000 / 15 * 150 / 100 = 300 px.
-                int x = (left - _textControl.ScrollLocation.X) / dpiX * _textControl.ZoomFactor / 100;
-                int y = (top - _textControl.ScrollLocation.Y) / dpiX * _textControl.ZoomFactor / 100;
+                int x = (left - _textControl.ScrollLocation.X) / TwipsPerPixel * _textControl.ZoomFactor / 100;
+                int y = (top - _textControl.ScrollLocation.Y) / TwipsPerPixel * _textControl.ZoomFactor / 100;
                 control.Location = new Point(x, y);
                 if (_tableCell != null) {
-                    control.Width = _tableCell.Width / dpiX - 1;
+                    control.Width = _tableCell.Width / TwipsPerPixel - 1;
                 }
             }
         }
@@ -312,8 +312,8 @@ namespace StructReport {
         /// true writes the printable text into the document under the control; false clears it so
         /// text and overlay are not both shown.
         /// </summary>
-        public void SetTextControlText(bool flag) {
-            var text = flag ? Text : string.Empty;
+        public void SetTextControlText(bool print) {
+            var text = print ? Text : string.Empty;
             if (_tableCell != null) {
                 _tableCell.Text = text;
             }
