@@ -93,9 +93,8 @@ namespace StructReport
                     if (shape.IsSelected)
                     {
                         //复制绘图控件
-                        Size size = drawing.Size;
                         TXDrawingControl shapeCopy = new TXDrawingControl(
-                            size.Width, drawing.Size.Height);
+                            drawing.Size.Width, drawing.Size.Height);
                         DrawingFrame newDrawingFrame = new DrawingFrame(shapeCopy);
                         // The copy keeps the source frame's ID, and that ID becomes the
                         // application field ID below.

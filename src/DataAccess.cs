@@ -16,7 +16,6 @@ namespace StructReport
 
         static DataAccess()
         {
-            _connectionString = string.Empty;
             // The connection string is read once when the class is first used; a changed config
             // file needs a restart.
             _connectionString = ConfigurationManager.AppSettings.Get("ConnectionString");

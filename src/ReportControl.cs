@@ -153,12 +153,12 @@ namespace StructReport {
                     if (reportEntity != null) {
                         control.Text = reportEntity.FieldValue;
                     }
-                    (control as TextBox).TextChanged += new System.EventHandler(this.ReportControl_TextChanged);
+                    control.TextChanged += new System.EventHandler(this.ReportControl_TextChanged);
                     break;
                 case EnControlType.CheckBox:
                     control = new CheckBox();
-                    (control as CheckBox).RightToLeft = RightToLeft.Yes;
-                    (control as CheckBox).AutoSize = true;
+                    control.RightToLeft = RightToLeft.Yes;
+                    control.AutoSize = true;
                     control.Text = attribute.ControlText;
                     if (reportEntity != null) {
                         (control as CheckBox).Checked = reportEntity.FieldValue == "1";
@@ -167,13 +167,13 @@ namespace StructReport {
                     break;
                 case EnControlType.RadioButton:
                     control = new RadioButton();
-                    (control as RadioButton).AutoSize = true;
+                    control.AutoSize = true;
                     // All buttons share the text control as parent, so the automatic check would
                     // uncheck those of other groups and rows; a click checks this one, and
                     // ReportRadioButton_CheckedChanged unchecks its own group.
                     (control as RadioButton).AutoCheck = false;
-                    (control as RadioButton).Click += new System.EventHandler(this.ReportRadioButton_Click);
-                    (control as RadioButton).Text = attribute.ControlText;
+                    control.Click += new System.EventHandler(this.ReportRadioButton_Click);
+                    control.Text = attribute.ControlText;
                     if (reportEntity != null) {
                         (control as RadioButton).Checked = reportEntity.FieldValue == "1";
                     }

@@ -48,8 +48,7 @@ namespace StructReport {
             entityList.AddRange(SaveFieldReport());
             entityList.AddRange(SaveTableReport());
             // A JSON array of ReportEntity with plain fields first, then table rows.
-            string str = JsonConvert.SerializeObject(entityList);
-            return str;
+            return JsonConvert.SerializeObject(entityList);
         }
 
         /// <summary>
