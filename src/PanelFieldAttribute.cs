@@ -45,15 +45,15 @@ namespace StructReport
                         PropertyInfo info = row.Tag as PropertyInfo;
                         if (info.PropertyType.FullName == "System.Int32")
                         {
-                            row.Cells[1].Value = 0;
+                            row.Cells[colValue.Index].Value = 0;
                             continue;
                         }
                         else if (info.PropertyType.FullName == "System.Boolean")
                         {
-                            row.Cells[1].Value = "False";
+                            row.Cells[colValue.Index].Value = "False";
                             continue;
                         }
-                        row.Cells[1].Value = string.Empty;
+                        row.Cells[colValue.Index].Value = string.Empty;
                     }
                 }
                 dgvField.CellValueChanged += new DataGridViewCellEventHandler(dgvField_CellValueChanged);
@@ -205,12 +205,12 @@ namespace StructReport
 
 
         /// <summary>
-        /// Column 1 is the value column; enum and Boolean properties get a drop-down overlay,
-        /// collections a button, all other types the normal text editor.
+        /// In the value column, enum and Boolean properties get a drop-down overlay, collections a
+        /// button, all other types the normal text editor.
         /// </summary>
         private void dgvField_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
-            if (e.ColumnIndex == 1 && e.RowIndex >= 0)
+            if (e.ColumnIndex == colValue.Index && e.RowIndex >= 0)
             {
                 try
                 {
@@ -252,7 +252,7 @@ namespace StructReport
 
         private void dgvField_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.ColumnIndex == 1 && e.RowIndex >= 0)
+            if (e.ColumnIndex == colValue.Index && e.RowIndex >= 0)
             {
                 try
                 {
@@ -335,12 +335,12 @@ namespace StructReport
             PropertyInfo propertyInfo = btn.Tag as PropertyInfo;
             // The list is changed in place, so the attribute sees the new items without a commit
             // or a change notification.
-            List<string> fieldNames = propertyInfo.GetValue(_attribute, null) as List<string>;
-            FormDropDownItem form = new FormDropDownItem(fieldNames);
+            List<string> items = propertyInfo.GetValue(_attribute, null) as List<string>;
+            FormDropDownItem form = new FormDropDownItem(items);
             if (form.ShowDialog() == DialogResult.OK)
             {
-                fieldNames.Clear();
-                fieldNames.AddRange(form.Items);
+                items.Clear();
+                items.AddRange(form.Items);
             }
 
 
